@@ -3,7 +3,6 @@ namespace Jaltelio.Common.Hardware.WaterMeter.MagFlux.Protocols.StreamingProtoco
     using System;
     using System.Collections.Generic;
     using System.Globalization;
-    using Jaltelio.Common.Hardware.WaterMeter.MagFlux.DataPackages.DataTypes;
     using Jaltelio.Common.Hardware.WaterMeter.MagFlux.DataPackages.MeasurementRecords;
     using Jaltelio.Common.Utils.Crc16Ccitt;
 
