@@ -29,6 +29,16 @@ namespace Jaltelio.Common.Hardware.Interfaces.Protocols.ProtocolCore
         public string Ident { get; }
 
         /// <summary>
+        /// Hands the data that a port received on to the protocol's decoding; a port's data event can be hooked to it.
+        /// </summary>
+        /// <param name="sender">The port that received the data.</param>
+        /// <param name="dataArgs">The port data.</param>
+        public void OnPortDataReceived(object sender, IPortDataEventArgs dataArgs)
+        {
+            DecodeRecord(dataArgs);
+        }
+
+        /// <summary>
         /// Decodes the data that a port received.
         /// </summary>
         /// <param name="dataArgs">The port data.</param>
