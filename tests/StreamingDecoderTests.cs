@@ -15,8 +15,7 @@ namespace Jaltelio.Common.Hardware.WaterMeter.MagFlux.Protocols.StreamingProtoco
         [Fact]
         public void DecodeMsg_MaskedTelegram_FillsDataMagFluxInConvertedUnits()
         {
-            var decoder = new StreamingDecoder();
-            decoder.SetDecodingMask("31", "0xA1B2C3D4");
+            var decoder = MaskedDecoder(true);
 
             Assert.True(decoder.DecodeMsg(Telegram));
             var record = decoder.DataMagFlux;
@@ -31,8 +30,7 @@ namespace Jaltelio.Common.Hardware.WaterMeter.MagFlux.Protocols.StreamingProtoco
             Assert.Equal(0x8A67, record.Crc);
             Assert.True(record.IsValid);
 
-            decoder = new StreamingDecoder();
-            decoder.SetDecodingMask("31", "0xA1B2C3D4");
+            decoder = MaskedDecoder(true);
 
             Assert.True(decoder.DecodeMsg("@n 2710 0 30000 40000000 5 A1B2C3D4 1F F036"));
             record = decoder.DataMagFlux;
@@ -54,13 +52,11 @@ namespace Jaltelio.Common.Hardware.WaterMeter.MagFlux.Protocols.StreamingProtoco
             Assert.True(noMask.DecodeMsg(Telegram));
             Assert.Null(noMask.DataMagFlux);
 
-            var ignoring = new StreamingDecoder();
-            ignoring.SetDecodingMask("31", "0xA1B2C3D4");
+            var ignoring = MaskedDecoder(true);
             Assert.False(ignoring.DecodeMsg(CorruptedTelegram));
             Assert.Null(ignoring.DataMagFlux);
 
-            var keeping = new StreamingDecoder(false);
-            keeping.SetDecodingMask("31", "0xA1B2C3D4");
+            var keeping = MaskedDecoder(false);
             Assert.False(keeping.DecodeMsg(CorruptedTelegram));
             Assert.False(keeping.DataMagFlux.IsValid);
             Assert.Equal(0x8A68, keeping.DataMagFlux.Crc);
@@ -72,6 +68,13 @@ namespace Jaltelio.Common.Hardware.WaterMeter.MagFlux.Protocols.StreamingProtoco
         public void CalculateMsb1021_CheckString_GivesXmodemCheckValue()
         {
             Assert.Equal(0x31C3, Crc16Ccitt.CalculateMsb1021(Encoding.ASCII.GetBytes("123456789"), 0, 0));
+        }
+
+        private static StreamingDecoder MaskedDecoder(bool ignoreCorruptedData)
+        {
+            var decoder = new StreamingDecoder(ignoreCorruptedData);
+            decoder.SetDecodingMask("31", "0xA1B2C3D4");
+            return decoder;
         }
     }
 }
