@@ -132,11 +132,11 @@ namespace Jaltelio.Common.Hardware.WaterMeter.MagFlux.Protocols.StreamingProtoco
                 // Calculate the CRC16 checksum for our message substring.
                 var crcCalculated = Crc16Ccitt.CalculateMsb1021(crcBytes, 0, 0);
 
-                var valMagFluxRecordA = fields[fields.Length - 1];
+                var crcField = fields[fields.Length - 1];
                 const NumberStyles numberStyleHex = NumberStyles.HexNumber;
 
                 // This is the CRC reported in the telegram.
-                var crcReceived = ushort.Parse(valMagFluxRecordA, numberStyleHex);
+                var crcReceived = ushort.Parse(crcField, numberStyleHex);
 
                 // Verify the received CRC is valid.
                 crcIsValid = crcCalculated == crcReceived;
