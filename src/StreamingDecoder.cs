@@ -214,11 +214,10 @@ namespace Jaltelio.Common.Hardware.WaterMeter.MagFlux.Protocols.StreamingProtoco
             dataMagFluxRec.VolumeCm = dataMagFluxRec.ForwardVolumeCm + dataMagFluxRec.NegativeReverseVolumeCm;
 
             // Unsigned to signed conversion.
-            var us_Int = uint.Parse(fields[(int)ProtLsubString.FlowRate], numberHexSpec);
-            var bts = BitConverter.GetBytes(us_Int);
+            var rawFlowRate = uint.Parse(fields[(int)ProtLsubString.FlowRate], numberHexSpec);
             // GetBytes and ToSingle use the same byte order, so the bit pattern is kept. For
             // example, 0x3F800000 is 1.0 L/s, which gives 3.6 m³/h.
-            dataMagFluxRec.FlowRateCmPh = BitConverter.ToSingle(bts, 0) * LitersPerSecondToCmPerHourFactor;
+            dataMagFluxRec.FlowRateCmPh = BitConverter.ToSingle(BitConverter.GetBytes(rawFlowRate), 0) * LitersPerSecondToCmPerHourFactor;
 
             
 
