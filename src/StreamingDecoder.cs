@@ -148,7 +148,7 @@ namespace Jaltelio.Common.Hardware.WaterMeter.MagFlux.Protocols.StreamingProtoco
                     return crcIsValid;
                 }
 
-                switch (fields[0])
+                switch (fields[(int)ProtLsubString.ProtType])
                 {
                     case "@l":
                     case "@n":
