@@ -41,8 +41,8 @@ namespace Jaltelio.Common.Hardware.WaterMeter.MagFlux.Protocols.StreamingProtoco
         /// <summary>
         /// Sets the decoding mask for both sensorId and uniqueId.
         /// </summary>
-        /// <param name="sensorIdMask">The sensor identifier mask, in HEX.</param>
-        /// <param name="uniqueIdMask">The unique identifier mask, in HEX.</param>
+        /// <param name="sensorIdMask">The sensor identifier mask, in decimal.</param>
+        /// <param name="uniqueIdMask">The unique identifier mask, "0x" and HEX.</param>
         public void SetDecodingMask(string sensorIdMask, string uniqueIdMask)
         {
             _sensorIdMask = sensorIdMask;
