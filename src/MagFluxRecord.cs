@@ -81,5 +81,14 @@ namespace Jaltelio.Common.Hardware.WaterMeter.MagFlux.DataPackages.MeasurementRe
         /// Gets or sets the port's sync mark of the telegram.
         /// </summary>
         public long SyncMarkRecord { get; set; }
+
+        /// <summary>
+        /// Creates a copy of the record.
+        /// </summary>
+        /// <returns>The copy.</returns>
+        public MagFluxRecord Clone()
+        {
+            return (MagFluxRecord)MemberwiseClone();
+        }
     }
 }

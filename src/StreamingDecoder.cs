@@ -32,7 +32,7 @@ namespace Jaltelio.Common.Hardware.WaterMeter.MagFlux.Protocols.StreamingProtoco
         private const double AmplitudeToVoltFactor = 0.0000000002384185791015625;
         private const double PulseWidthToRelFactor = 0.00390625;
         private const double MaxMagFluxVolumeRaw = 18446744073709551615UL;
-        private const double DefaultMagFluxOverflowVolumeCm = 1.8446744073709552E+25;
+        private const double DefaultMagFluxOverflowVolumeCm = 1.8446744073709552E+13;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="StreamingDecoder"/> class.
@@ -152,6 +152,8 @@ namespace Jaltelio.Common.Hardware.WaterMeter.MagFlux.Protocols.StreamingProtoco
                 {
                     case "@l":
                     case "@n":
+                        // Decode into a copy of the defaults, so the record handed out before stays as it was.
+                        _dataMagFluxRec = _dataMagFluxDefault.Clone();
                         DecodeProtocolL(ref _dataMagFluxRec, fields);
                         break;
                     default:
@@ -172,7 +174,8 @@ namespace Jaltelio.Common.Hardware.WaterMeter.MagFlux.Protocols.StreamingProtoco
             }
             catch (Exception)
             {
-
+                // A field that does not parse leaves no record, so the telegram is reported as not valid.
+                crcIsValid = false;
             }
 
         return crcIsValid;
@@ -191,8 +194,7 @@ namespace Jaltelio.Common.Hardware.WaterMeter.MagFlux.Protocols.StreamingProtoco
         private static void DecodeProtocolL(ref MagFluxRecord dataMagFluxRec, IList<string> fields)
         {
 
-            // The timestamp is set before parsing, so a telegram that fails partway still carries
-            // the new time.
+            // The timestamp is set before parsing.
             dataMagFluxRec.DecodedTime = DateTimeOffset.UtcNow;
             const NumberStyles numberStyleHex = NumberStyles.HexNumber;
             const NumberStyles numberHexSpec = NumberStyles.AllowHexSpecifier;

@@ -29,8 +29,13 @@ namespace Jaltelio.Common.Hardware.WaterMeter.MagFlux.Protocols.StreamingProtoco
             Assert.Equal("31", record.SensorId);
             Assert.Equal(0x8A67, record.Crc);
             Assert.True(record.IsValid);
+            Assert.Equal(1.8446744073709552E+13, record.OverflowVolumeCm);
 
-            decoder = MaskedDecoder(true);
+            // Another meter's telegram leaves the masked meter's record as it was.
+            Assert.True(decoder.DecodeMsg("@l 64 0 10000 3F800000 0 00C0FFEE 2 E1EA"));
+            Assert.Same(record, decoder.DataMagFlux);
+            Assert.Equal("0xA1B2C3D4", record.UniqueId);
+            Assert.Equal(0.002, record.VolumeCm, 12);
 
             Assert.True(decoder.DecodeMsg("@n 2710 0 30000 40000000 5 A1B2C3D4 1F F036"));
             record = decoder.DataMagFlux;
@@ -62,6 +67,11 @@ namespace Jaltelio.Common.Hardware.WaterMeter.MagFlux.Protocols.StreamingProtoco
             Assert.Equal(0x8A68, keeping.DataMagFlux.Crc);
 
             Assert.False(new StreamingDecoder().DecodeMsg(string.Empty));
+
+            // A right CRC over a field that is not hex reports false and changes no record.
+            Assert.True(keeping.DecodeMsg(Telegram));
+            Assert.False(keeping.DecodeMsg("@l 2710 0 30000 40000000 ZZ A1B2C3D4 1F AB5C"));
+            Assert.Equal(0.002, keeping.DataMagFlux.VolumeCm, 12);
         }
 
         [Fact]
